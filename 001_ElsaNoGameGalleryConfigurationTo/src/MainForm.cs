@@ -725,6 +725,12 @@ namespace ElsaNo.GameGallery.ConfigurationTool
             // InitializeControls has to run before the refresh, because the refresh reads the
             // selected remote button.
             this.InitializeControls();
+            // Mono scales error icons placed before the form is scaled a second time, and keeps
+            // them behind their fields, so they are placed again beside the browse buttons.
+            this.errors.SetIconPadding(this.filename, this.browseFilename.Width);
+            this.errors.SetIconPadding(this.arguments, this.browseFilename.Width);
+            this.errors.SetIconPadding(this.romDirectory, this.browseRomDirectory.Width);
+            this.errors.SetIconPadding(this.extensions, 0);
             this.RefreshEmulatorControls();
             this.RefreshOptionsControls();
         }

@@ -181,6 +181,10 @@ namespace ElsaNo.GameGallery.ConfigurationTool
 		/// </summary>
 		private void OptionsForm_Load(object sender, System.EventArgs e)
 		{
+			// Mono misplaces error icons set before the form is scaled; place it beside the
+			// browse button.
+			errors.SetIconPadding(imageDirectory, browseImageDirectory.Width);
+
 			// populate the fields with the configuration settings
 			
 			imageDirectory.Text = Configuration.ImageDirectory;

@@ -223,6 +223,12 @@ namespace ElsaNo.GameGallery.GameMonitor
 				// to shutdown properly before we attempt to launch the emulator.
 				Thread.Sleep(1000);
 			}
+
+			// The image's file date is the date last played that the gallery shows.
+			if(this.emulator.RememberLastPlayed)
+			{
+				File.SetLastWriteTime(this.imageFileName, DateTime.Now);
+			}
 			
 			// Start the emulator.
 			this.exitEmulator.Enabled = true;
