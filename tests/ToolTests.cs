@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ElsaNo.GameGallery.ConfigurationTool;
@@ -12,6 +13,11 @@ namespace ElsaNo.GameGallery.Tests
 		private class PressedKeyBox : KeyParserTextBox
 		{
 			public PressedKeyBox(Keys keyData)
+			{
+				this.Press(keyData);
+			}
+
+			public void Press(Keys keyData)
 			{
 				this.OnKeyDown(new KeyEventArgs(keyData));
 				this.OnKeyUp(new KeyEventArgs(keyData));
@@ -37,6 +43,52 @@ namespace ElsaNo.GameGallery.Tests
 
 			box.KeyCode = code;
 			Assert.Equal(name, box.Text);
+		}
+
+		[Fact]
+		public void KeyBoxRecordsTheNextKeyWhileCtrlIsHeld()
+		{
+			PressedKeyBox box = new PressedKeyBox(Keys.Control | Keys.A);
+
+			box.Press(Keys.Control | Keys.B);
+
+			Assert.Equal("^b", box.KeyCode);
+			Assert.Equal("Ctrl+B", box.Text);
+		}
+
+		[Fact]
+		public void TestLaunchesNothingWhenTheSaveIsRefused()
+		{
+			MainForm form = new MainForm();
+			Emulator emulator = new Emulator(new Gallery().File("images/tetris.png"));
+			emulator.Standalone = true;
+			Set(form, "emulator", emulator);
+			Set(form, "dataChanged", true);
+			((CheckBox)Get(form, "standalone")).Checked = true;
+
+			// Answers OK to "Save now?" and to the refusal that follows.
+			System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
+			answer.Interval = 300;
+			answer.Tick += delegate {
+				for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+					if (Application.OpenForms[i].Modal)
+						Application.OpenForms[i].DialogResult = DialogResult.OK;
+			};
+			answer.Start();
+			typeof(MainForm).GetMethod("test_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+			answer.Stop();
+
+			Assert.Null(Get(form, "gameMonitor"));
+		}
+
+		private static object Get(MainForm form, string field)
+		{
+			return typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		}
+
+		private static void Set(MainForm form, string field, object value)
+		{
+			typeof(MainForm).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, value);
 		}
 
 		[Fact]

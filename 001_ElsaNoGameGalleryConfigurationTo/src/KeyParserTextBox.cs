@@ -56,6 +56,11 @@ namespace ElsaNo.GameGallery.ConfigurationTool
 
 			// clear the existing text value
 			this.Text = String.Empty;
+
+			// a key other than a modifier starts a new key, even while a modifier is still held
+			if (e.KeyCode != Keys.ControlKey && e.KeyCode != Keys.ShiftKey && e.KeyCode != Keys.Menu) {
+				this.lastKeyModifier = false;
+			}
 		}
 
 		private void KeyRecordTextBox_KeyUp(object sender, KeyEventArgs e)

@@ -992,7 +992,11 @@ namespace ElsaNo.GameGallery.ConfigurationTool
                 result = MessageBox.Show("The emulator settings must be saved before testing. Save now?", "Question", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 
                 if (result == DialogResult.OK)
-                    this.Save();
+                {
+                    // Nothing is launched when the save is refused or fails.
+                    if (!this.Save())
+                        return;
+                }
                 else
                     return;
             }
@@ -1036,8 +1040,9 @@ namespace ElsaNo.GameGallery.ConfigurationTool
         private void gameMonitor_Exited(object sender, EventArgs e)
         {
             this.test.Enabled = true;
-            // The reference is dropped so that closing the form does not touch a process that has
-            // already exited.
+            // The handle is released and the reference dropped so that closing the form does not
+            // touch a process that has already exited.
+            this.gameMonitor.Close();
             this.gameMonitor = null;
         }
 

@@ -27,6 +27,12 @@ namespace ElsaNo.GameGallery.GameMonitor
 				components.Dispose();
 			}
 
+			// Exit after Exit Emulator raises no GameStopped, so the remote is released here too.
+			if(disposing)
+			{
+				this.remote.Dispose();
+			}
+
 			// Always call the base version.
 			base.Dispose(disposing);
 		}
@@ -134,16 +140,16 @@ namespace ElsaNo.GameGallery.GameMonitor
 		#region "Constructor"
 
 		/// <summary>
-		/// Validation runs first, so a bad path or flag throws before any tray icon or remote is
-		/// created.
+		/// Validation and the emulator settings come first, so a bad path, flag, setting or rom
+		/// throws before any tray icon or remote is created.
 		/// </summary>
 		public MainForm(string imageFileName, string testMode)
 		{
 			this.ValidateParameters(imageFileName, testMode);
+			this.InitializeEmulator();
 			this.keepAlive = false;
 			this.InitializeComponent();
 			this.InitializeRemote();
-			this.InitializeEmulator();
 		}
 
 		private void ValidateParameters(string imageFileName, string testMode)
@@ -301,6 +307,7 @@ namespace ElsaNo.GameGallery.GameMonitor
 					p.StartInfo.UseShellExecute = true;
 					p.StartInfo.Arguments = Configuration.MediaCenterArguments;
 					p.Start();
+					p.Close();
 				}
 				else
 				{
