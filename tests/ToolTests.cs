@@ -60,10 +60,8 @@ namespace ElsaNo.GameGallery.Tests
 		public void TestLaunchesNothingWhenTheSaveIsRefused()
 		{
 			MainForm form = new MainForm();
-			Emulator emulator = new Emulator(new Gallery().File("images/tetris.png"));
-			emulator.Standalone = true;
-			Set(form, "emulator", emulator);
-			Set(form, "dataChanged", true);
+			Set(form, "emulator", new Emulator(new Gallery().File("images/tetris.png")));
+			// Ticking Standalone makes the emulator standalone and marks the settings changed.
 			((CheckBox)Get(form, "standalone")).Checked = true;
 
 			// Answers OK to "Save now?" and to the refusal that follows.
